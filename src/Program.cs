@@ -14,8 +14,6 @@ namespace CheckFiles
 
 		private static void HashFiles(string directory)
 		{
-			// The manifest lives in this folder, so on a later run the previous files.md5 is
-			// itself listed and hashed before being overwritten.
 			var filenames = Directory.GetFiles(directory, "*", SearchOption.AllDirectories);
 
 			var text = "{ \n";
@@ -25,10 +23,13 @@ namespace CheckFiles
 
 			foreach (var filename in filenames)
 			{
+				var name = Path.GetRelativePath(directory, filename);
+				if (name == "files.md5")
+				{
+					continue;
+				}
 				var hash = MD5(filename);
-				// The prefix is stripped only when the argument has no trailing backslash;
-				// otherwise paths stay absolute.
-				text = $"{text}\t{GetLine(filename.Replace(directory + "\\", ""), hash)}\n";
+				text = $"{text}\t{GetLine(name, hash)}\n";
 			}
 
 			watch.Stop();
