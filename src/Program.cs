@@ -8,6 +8,12 @@ namespace CheckFiles
 	{
 		static void Main(string[] args)
 		{
+			if (args.Length == 0)
+			{
+				Console.Error.WriteLine("Usage: CheckFiles <folder>");
+				Environment.ExitCode = 1;
+				return;
+			}
 			var directory = args[0].Replace("\"", "");
 			HashFiles(directory);
 		}
@@ -42,6 +48,7 @@ namespace CheckFiles
 
 		private static string GetLine(string filename, string md5)
 		{
+			filename = filename.Replace("\\", "\\\\").Replace("\"", "\\\"");
 			var line = "\"" + filename + "\":\"" + md5 + $"\",";
 			return line;
 		}
